@@ -1,0 +1,8 @@
+using Microsoft.Xna.Framework;
+
+namespace Quadrilatering
+{
+    class WallCreationRaycast
+    {
+    }
+}

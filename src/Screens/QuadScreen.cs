@@ -99,7 +99,7 @@ namespace Quadrilatering.Screens
             wall.Friction = 0;
             wallSet.Add(wall);
 
-            wall = BodyFactory.CreateRectangle(_world, screenWidth / MeterInPixels, 0.16f, 1f, new Vector2(0, screenHeight)); // Create a rectangle
+            wall = BodyFactory.CreateRectangle(_world, screenWidth / MeterInPixels, 0.16f, 1f, new Vector2(0, screenHeight) / MeterInPixels); // Create a rectangle
             wall.IsStatic = true;
             wall.Restitution = 1;
             wall.Friction = 0;
@@ -112,7 +112,7 @@ namespace Quadrilatering.Screens
             wall.Friction = 0;
             wallSet.Add(wall);
 
-            wall = BodyFactory.CreateRectangle(_world, screenHeight / MeterInPixels, 0.16f, 1f, new Vector2(screenWidth,0)); // Create a rectangle
+            wall = BodyFactory.CreateRectangle(_world, screenHeight / MeterInPixels, 0.16f, 1f, new Vector2(screenWidth,0) / MeterInPixels); // Create a rectangle
             wall.Rotation = (float)Math.PI / 2;
             wall.IsStatic = true;
             wall.Restitution = 1;

@@ -125,7 +125,7 @@ namespace Quadrilatering.Tests
                 Manager.AddScreen(screen, null);
                 return 0;
             });
-            Frames(3);
+            Settle();
         }
 
         internal void WaitForTop<T>(double seconds = 3) where T : GameScreen
@@ -136,33 +136,46 @@ namespace Quadrilatering.Tests
         internal void Point(float x, float y)
         {
             Xdo($"mousemove --window {window} {(int)x} {(int)y}");
-            Frames(2);
+            Settle();
         }
 
         internal void Click(float x, float y, int button = 1, int held = 3)
         {
             Point(x, y);
-            Xdo("mousedown " + button + " sleep 0.05");
-            Frames(held);
-            Xdo("mouseup " + button + " sleep 0.05");
-            Frames(3);
+            Press("mousedown " + button, "mouseup " + button, held);
         }
 
         internal void Key(string key, int held = 3)
         {
-            Xdo("keydown " + key + " sleep 0.05");
-            Frames(held);
-            Xdo("keyup " + key + " sleep 0.05");
-            Frames(3);
+            Press($"windowfocus --sync {window} keydown {key}", "keyup " + key, held);
+        }
+
+        /// <summary>
+        /// Holds a button or key down for about the given number of frames. The game reads keys
+        /// from its window's events once a tick, so each step also waits in real time.
+        /// </summary>
+        void Press(string down, string up, int held)
+        {
+            Xdo(down);
+            Thread.Sleep(held * 17);
+            Settle();
+            Xdo(up);
+            Settle();
+        }
+
+        void Settle()
+        {
+            Thread.Sleep(100);
+            Frames(2);
         }
 
         /// <summary>
         /// Clicks the middle of a menu entry, where MenuScreen laid it out in the last frame.
         /// </summary>
-        internal void ClickEntry(MenuScreen menu, int index, int button = 1)
+        internal void ClickEntry(MenuScreen menu, int index, int button = 1, int held = 3)
         {
             Vector2 position = Do(() => Entries(menu)[index].Position);
-            Click(320, position.Y, button);
+            Click(320, position.Y, button, held);
         }
 
         internal static IList<MenuEntry> Entries(MenuScreen menu)

@@ -1,9 +1,9 @@
 /*
  * The game component that holds the screens in order, bottom first. Each Update reads the input
  * once and updates the screens from the top down: the topmost screen coming on or active gets the
- * input and so the focus, and each screen that is not a popup covers those beneath it. Screens
- * added or removed during that pass take part from the next frame on. Draw draws every screen that
- * is not hidden, bottom up.
+ * input and so the focus, and each screen that is not a popup covers those beneath it. A screen
+ * added during that pass takes part from the next frame on; one removed is updated no more. Draw
+ * draws every screen that is not hidden, bottom up.
  */
 #region Using Statements
 using System.Collections.Generic;
@@ -69,12 +69,6 @@ namespace Quadrilatering
 
             foreach (GameScreen screen in screens)
                 screen.LoadContent();
-        }
-
-        protected override void UnloadContent()
-        {
-            foreach (GameScreen screen in screens)
-                screen.UnloadContent();
         }
 
         #endregion

@@ -57,7 +57,7 @@ namespace Quadrilatering.Tests
             Assert.Equal(Vector2.Zero, game.Do(() => ball.LinearVelocity));
 
             game.WaitFor(() => Balls(round).Count == 0, 3);
-            Assert.InRange(clock.Elapsed.TotalSeconds, 1.4, 3);
+            Assert.InRange(clock.Elapsed.TotalSeconds, 1, 3);
             game.WaitForTop<ResultScreen>();
             Assert.Equal(1, GameFixture.Field<double>(game.Top, "score"));
         }

@@ -20,10 +20,10 @@ namespace Quadrilatering
         #region Fields
 
         public readonly KeyboardState[] CurrentKeyboardStates = new KeyboardState[1];
-        public readonly KeyboardState[] LastKeyboardStates = new KeyboardState[1];
+        readonly KeyboardState[] LastKeyboardStates = new KeyboardState[1];
 
-        public MouseState CurrentMouseState;
-        public MouseState LastMouseState;
+        MouseState CurrentMouseState;
+        MouseState LastMouseState;
 
         #endregion
 

@@ -376,7 +376,7 @@ namespace Quadrilatering.Screens
 
                 foreach (Ball b in ballSet)
                 {
-                    if (quadToSplit.containsPoint(b.position))
+                    if (quadToSplit != null && quadToSplit.containsPoint(b.position))
                     {
                         pointCollides.Add(b);
                         if (quadToSplit.newWallBallCollisionCheck(zingPoint, b))

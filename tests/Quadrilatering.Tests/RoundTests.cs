@@ -138,6 +138,12 @@ namespace Quadrilatering.Tests
             game.Key("r");
             Assert.Null(game.Do(() => GameFixture.Field<Quadrilateral>(screen, "rootQuadrilateral").getChildren()));
 
+            game.Key("Left", 90);
+            Assert.Equal(0, game.Do(() => GameFixture.Field<Vector2>(screen, "cursorPosition").X));
+            game.Key("space");
+            Assert.Same(screen, game.Top);
+            Assert.Null(game.Do(() => GameFixture.Field<Quadrilateral>(screen, "rootQuadrilateral").getChildren()));
+
             game.Key("Escape");
             game.WaitForTop<MainMenuScreen>();
         }

@@ -30,6 +30,11 @@ namespace Quadrilatering.Tests
             return GameFixture.Field<PhysQuadrilateral>(round, "rootQuad");
         }
 
+        static Quadrilateral Root(QuadScreen screen)
+        {
+            return GameFixture.Field<Quadrilateral>(screen, "rootQuadrilateral");
+        }
+
         /// <summary>
         /// A round of one ball, held still where InitializeBalls puts it: (31, 32) m, or pixel
         /// (310, 320).
@@ -124,7 +129,7 @@ namespace Quadrilatering.Tests
             Assert.InRange(game.Do(() => body.Position.Y), 55, 64);
 
             game.Key("space");
-            Assert.Null(game.Do(() => GameFixture.Field<Quadrilateral>(screen, "rootQuadrilateral").getChildren()));
+            Assert.Null(game.Do(() => Root(screen).getChildren()));
 
             game.Key("shift+w", 10);
             float slow = 320 - game.Do(() => GameFixture.Field<Vector2>(screen, "cursorPosition").Y);
@@ -134,15 +139,15 @@ namespace Quadrilatering.Tests
             Assert.InRange(fast, 50, 150);
 
             game.Key("space");
-            Assert.Equal(4, game.Do(() => GameFixture.Field<Quadrilateral>(screen, "rootQuadrilateral").getChildren().Count));
+            Assert.Equal(4, game.Do(() => Root(screen).getChildren().Count));
             game.Key("r");
-            Assert.Null(game.Do(() => GameFixture.Field<Quadrilateral>(screen, "rootQuadrilateral").getChildren()));
+            Assert.Null(game.Do(() => Root(screen).getChildren()));
 
             game.Key("Left", 90);
             Assert.Equal(0, game.Do(() => GameFixture.Field<Vector2>(screen, "cursorPosition").X));
             game.Key("space");
             Assert.Same(screen, game.Top);
-            Assert.Null(game.Do(() => GameFixture.Field<Quadrilateral>(screen, "rootQuadrilateral").getChildren()));
+            Assert.Null(game.Do(() => Root(screen).getChildren()));
 
             game.Key("Escape");
             game.WaitForTop<MainMenuScreen>();

@@ -225,8 +225,8 @@ namespace Quadrilatering
                     // at (3,2), it is |3*0 - 2*10| / 10 = 2, a hit when the radius exceeds 2. A
                     // zero-length edge gives an infinite or NaN distance, which never counts as a
                     // hit.
-                    float ogLength = Vector2.Distance(points[i], points[(i + 1) % 4]);
-                    float distanceFromLine = (float)Math.Abs((b.position.X - points[i].X) * (points[(i + 1) % 4].Y - points[i].Y) - (b.position.Y - points[i].Y) * (points[(i + 1) % 4].X - points[i].X)) / ogLength;
+                    float ogLength = Vector2.Distance(q.points[i], q.points[(i + 1) % 4]);
+                    float distanceFromLine = (float)Math.Abs((b.position.X - q.points[i].X) * (q.points[(i + 1) % 4].Y - q.points[i].Y) - (b.position.Y - q.points[i].Y) * (q.points[(i + 1) % 4].X - q.points[i].X)) / ogLength;
                     if (distanceFromLine < b.getRadius())
                     {
                         return q;

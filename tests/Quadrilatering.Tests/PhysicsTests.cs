@@ -131,5 +131,14 @@ namespace Quadrilatering.Tests
             Assert.True(root.newWallBallCollisionCheck(new Vector2(320, 320), ball));
             Assert.False(root.newWallBallCollisionCheck(new Vector2(320, 200), ball));
         }
+
+        [Fact]
+        public void BallCollisionCheckMeetsTheInnerWallOfItsRegion()
+        {
+            Quadrilateral root = new Quadrilateral(new Vector2(0, 0), new Vector2(640, 0), new Vector2(640, 640), new Vector2(0, 640));
+            root.createChildrenUsingPoint(new Vector2(320, 320));
+
+            Assert.Same(root.getChildren()[0], root.ballCollisionCheck(new Ball(new Vector2(310, 100), Vector2.Zero, 16)));
+        }
     }
 }

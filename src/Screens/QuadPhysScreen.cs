@@ -240,6 +240,7 @@ namespace Quadrilatering.Screens
                     ExitScreen();
                     LoadingScreen.Load(ScreenManager, false, null,
                         new ResultScreen(ComputeScore()));
+                    return;
                 }
 
                 // animate balls

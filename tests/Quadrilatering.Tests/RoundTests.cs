@@ -98,6 +98,19 @@ namespace Quadrilatering.Tests
         }
 
         [Fact]
+        public void TimeRunsOutWhileTheLastBallFlashesIntoOneResult()
+        {
+            QuadPhysScreen round = StillRound();
+            Body ball = Balls(round)[0];
+            game.WaitFor(() => GameFixture.Field<double>(round, "gameTimeRemaining") < 1.2, 16);
+
+            game.Click(315, 325);
+            Assert.Equal(BallAnimationType.Flashing, game.Do(() => ((BallData)ball.UserData).animationType));
+            game.WaitForTop<ResultScreen>();
+            Assert.Equal(0, GameFixture.Field<double>(game.Top, "score"));
+        }
+
+        [Fact]
         public void RightClickPausesCancelGoesOnAndOkEndsTheRound()
         {
             QuadPhysScreen round = new QuadPhysScreen(640, 640, 2, 1);

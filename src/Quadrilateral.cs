@@ -68,7 +68,8 @@ namespace Quadrilatering
         public bool createChildrenUsingPoint(Vector2 zingPoint)
         {
             // If a child already holds the point, the split is passed down to it, so only the
-            // deepest region containing the point is divided.
+            // deepest region containing the point is divided. A point that no child holds, on a
+            // border between children, splits nothing.
             if (children != null)
             {
                 // recurse
@@ -79,6 +80,7 @@ namespace Quadrilatering
                         return q.createChildrenUsingPoint(zingPoint);
                     }
                 }
+                return false;
             }
 
             Quadrilateral parent = this;

@@ -207,6 +207,7 @@ namespace Quadrilatering.Screens
             base.UnloadContent();
 
             content.Unload();
+            pixelTexture.Dispose();
         }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)

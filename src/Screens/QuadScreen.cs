@@ -137,6 +137,8 @@ namespace Quadrilatering.Screens
         public override void UnloadContent()
         {
             base.UnloadContent();
+            content.Unload();
+            pixelTexture.Dispose();
         }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
@@ -277,22 +279,22 @@ namespace Quadrilatering.Screens
                         Vector2 normalSpaceVelocity2 = new Vector2();
 
                         // Get the velocities onto a normalized grid
-                        normalSpaceVelocity1.X = (float)Math.Cos(Math.Atan2(ballSet[k].velocity.Y, ballSet[k].velocity.X) + perpendicularAngleFromXAxisInRadians);
-                        normalSpaceVelocity1.Y = (float)Math.Sin(Math.Atan2(ballSet[k].velocity.Y, ballSet[k].velocity.X) + perpendicularAngleFromXAxisInRadians);
+                        normalSpaceVelocity1.X = (float)Math.Cos(Math.Atan2(ballSet[k].velocity.Y, ballSet[k].velocity.X) - perpendicularAngleFromXAxisInRadians);
+                        normalSpaceVelocity1.Y = (float)Math.Sin(Math.Atan2(ballSet[k].velocity.Y, ballSet[k].velocity.X) - perpendicularAngleFromXAxisInRadians);
 
-                        normalSpaceVelocity2.X = (float)Math.Cos(Math.Atan2(ballSet[q].velocity.Y, ballSet[q].velocity.X) + perpendicularAngleFromXAxisInRadians);
-                        normalSpaceVelocity2.Y = (float)Math.Sin(Math.Atan2(ballSet[q].velocity.Y, ballSet[q].velocity.X) + perpendicularAngleFromXAxisInRadians);
+                        normalSpaceVelocity2.X = (float)Math.Cos(Math.Atan2(ballSet[q].velocity.Y, ballSet[q].velocity.X) - perpendicularAngleFromXAxisInRadians);
+                        normalSpaceVelocity2.Y = (float)Math.Sin(Math.Atan2(ballSet[q].velocity.Y, ballSet[q].velocity.X) - perpendicularAngleFromXAxisInRadians);
 
                         // fix the x values
                         normalSpaceVelocity1.X = normalSpaceVelocity1.X * -1;
                         normalSpaceVelocity2.X = normalSpaceVelocity2.X * -1;
 
                         // The y values do not change, only the x values change.
-                        ballSet[k].velocity = new Vector2((float)Math.Cos(Math.Atan2(normalSpaceVelocity1.Y, normalSpaceVelocity1.X - perpendicularAngleFromXAxisInRadians)),
-                            (float)Math.Sin(Math.Atan2(normalSpaceVelocity1.Y, normalSpaceVelocity1.X - perpendicularAngleFromXAxisInRadians)));
+                        ballSet[k].velocity = new Vector2((float)Math.Cos(Math.Atan2(normalSpaceVelocity1.Y, normalSpaceVelocity1.X) + perpendicularAngleFromXAxisInRadians),
+                            (float)Math.Sin(Math.Atan2(normalSpaceVelocity1.Y, normalSpaceVelocity1.X) + perpendicularAngleFromXAxisInRadians));
 
-                        ballSet[q].velocity = new Vector2((float)Math.Cos(Math.Atan2(normalSpaceVelocity2.Y, normalSpaceVelocity2.X - perpendicularAngleFromXAxisInRadians)),
-                            (float)Math.Sin(Math.Atan2(normalSpaceVelocity2.Y, normalSpaceVelocity2.X - perpendicularAngleFromXAxisInRadians)));
+                        ballSet[q].velocity = new Vector2((float)Math.Cos(Math.Atan2(normalSpaceVelocity2.Y, normalSpaceVelocity2.X) + perpendicularAngleFromXAxisInRadians),
+                            (float)Math.Sin(Math.Atan2(normalSpaceVelocity2.Y, normalSpaceVelocity2.X) + perpendicularAngleFromXAxisInRadians));
                     }
                 }
             }
@@ -428,7 +430,7 @@ namespace Quadrilatering.Screens
             foreach (Body body in wallSet)
             {
                 Vector2 position = body.Position * MeterInPixels;
-                float width = 200;
+                float width = body.Rotation == 0 ? screenWidth : screenHeight;
                 float height = 1;
                 spriteBatch.Draw(pixelTexture, position, null, Color.Violet, body.Rotation, Vector2.Zero, new Vector2(width, height), SpriteEffects.None, 0);
             }

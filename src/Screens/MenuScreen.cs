@@ -65,6 +65,13 @@ namespace Quadrilatering.Screens
             pixelTexture.SetData<Color>(new Color[] {Color.White});
         }
 
+        public override void UnloadContent()
+        {
+            base.UnloadContent();
+            content.Unload();
+            pixelTexture.Dispose();
+        }
+
         /// <summary>
         /// Responds to user input, changing the selected entry and accepting
         /// or cancelling the menu.

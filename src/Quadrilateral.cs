@@ -65,7 +65,7 @@ namespace Quadrilatering
             return children;
         }
 
-        public bool createChildrenUsingPoint(Vector2 zingPoint)
+        public bool createChildrenUsingPoint(Vector2 splitPoint)
         {
             // If a child already holds the point, the split is passed down to it, so only the
             // deepest region containing the point is divided. A point that no child holds, on a
@@ -75,9 +75,9 @@ namespace Quadrilatering
                 // recurse
                 foreach (Quadrilateral q in children)
                 {
-                    if (q.containsPoint(zingPoint))
+                    if (q.containsPoint(splitPoint))
                     {
-                        return q.createChildrenUsingPoint(zingPoint);
+                        return q.createChildrenUsingPoint(splitPoint);
                     }
                 }
                 return false;
@@ -96,7 +96,7 @@ namespace Quadrilatering
                 List<Vector2> pointList = new List<Vector2>();
                 pointList.Add(points[i]);
                 pointList.Add((Vector2.Add(points[i], points[(i + 1) % 4])) / 2);
-                pointList.Add(zingPoint);
+                pointList.Add(splitPoint);
                 pointList.Add((Vector2.Add(points[i], points[(i + 3) % 4])) / 2);
                 Quadrilateral child = new Quadrilateral(pointList);
                 foreach (double angle in child.getAngles())

@@ -32,7 +32,7 @@ namespace Quadrilatering.Screens
         float gameSpeed;
 
         Vector2 cursorPosition;
-        Vector2 zingPoint;
+        Vector2 splitPoint;
         Random rng;
 
         private World _world;
@@ -55,7 +55,7 @@ namespace Quadrilatering.Screens
             screenWidth = width;
             screenHeight = height;
 
-            zingPoint = Vector2.Zero;
+            splitPoint = Vector2.Zero;
 
             ballSet = new List<Ball>();
 
@@ -305,7 +305,7 @@ namespace Quadrilatering.Screens
             if (input == null)
                 throw new ArgumentNullException("input null in QuadScreen.HandleInput");
 
-            bool doLeft = false, doRight = false, doUp = false, doDown = false, zing = false;
+            bool doLeft = false, doRight = false, doUp = false, doDown = false, doSplit = false;
 
             int speed = 5;
             KeyboardState keyboardState = input.CurrentKeyboardStates[0];
@@ -336,9 +336,9 @@ namespace Quadrilatering.Screens
             }
             if (input.IsNewKeyPress(Keys.Space, null, out PlayerIndex player))
             {
-                zing = true;
-                zingPoint.X = cursorPosition.X;
-                zingPoint.Y = cursorPosition.Y;
+                doSplit = true;
+                splitPoint.X = cursorPosition.X;
+                splitPoint.Y = cursorPosition.Y;
             }
             else if (input.IsNewKeyPress(Keys.R, null, out player))
             {
@@ -369,10 +369,10 @@ namespace Quadrilatering.Screens
             }
             
 
-            // cut off where the zing point is
-            if (zing)
+            // cut off where the split point is
+            if (doSplit)
             {
-                Quadrilateral quadToSplit = rootQuadrilateral.getQuadrilateralContainingPoint(zingPoint);
+                Quadrilateral quadToSplit = rootQuadrilateral.getQuadrilateralContainingPoint(splitPoint);
                 HashSet<Ball> pointCollides = new HashSet<Ball>();
                 HashSet<Ball> wallBallCollides = new HashSet<Ball>();
 
@@ -381,7 +381,7 @@ namespace Quadrilatering.Screens
                     if (quadToSplit != null && quadToSplit.containsPoint(b.position))
                     {
                         pointCollides.Add(b);
-                        if (quadToSplit.newWallBallCollisionCheck(zingPoint, b))
+                        if (quadToSplit.newWallBallCollisionCheck(splitPoint, b))
                         {
                             wallBallCollides.Add(b);
                         }
@@ -397,7 +397,7 @@ namespace Quadrilatering.Screens
                     }
                     else
                     {
-                        quadToSplit.createChildrenUsingPoint(zingPoint);
+                        quadToSplit.createChildrenUsingPoint(splitPoint);
                     }
 
                 }

@@ -428,13 +428,13 @@ namespace Quadrilatering.Screens
                 Vector2 creationPoint = new Vector2(mState.X / MeterInPixels, mState.Y / MeterInPixels);
                 Console.WriteLine("Make walls at pixel {0}, {1}", mState.X, mState.Y);
                 Console.WriteLine("Make walls at world {0}, {1}", creationPoint.X, creationPoint.Y);
-                PhysQuadrilateral bakChunk = rootQuad.GetLeafQuadrilateralContainingPoint(creationPoint);
-                if (bakChunk != null && bakChunk.ContainsBall(ballSet)
-                    && bakChunk.IsCreationPointValid(gameWorld, MeterInPixels, creationPoint))
+                PhysQuadrilateral clickedQuad = rootQuad.GetLeafQuadrilateralContainingPoint(creationPoint);
+                if (clickedQuad != null && clickedQuad.ContainsBall(ballSet)
+                    && clickedQuad.IsCreationPointValid(gameWorld, MeterInPixels, creationPoint))
                 {
                     // go through and penalize all balls within the affected cast area
                     // penalty makes them flash and die
-                    foreach (Wall wall in bakChunk.GetEdges())
+                    foreach (Wall wall in clickedQuad.GetEdges())
                     {
                         gameWorld.RayCast(WallRaycast, creationPoint, wall.wallBody.Position);
                     }
@@ -451,7 +451,7 @@ namespace Quadrilatering.Screens
                         }
                     }
 
-                    bakChunk.CreateChildrenUsingPoint(gameWorld, MeterInPixels, creationPoint);
+                    clickedQuad.CreateChildrenUsingPoint(gameWorld, MeterInPixels, creationPoint);
                 }
             }
 

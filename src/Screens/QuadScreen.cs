@@ -218,11 +218,11 @@ namespace Quadrilatering.Screens
                         ab.Add(midpoint + offset);
                         ab.Add(midpoint - offset);
 
-                        Vector2 deadDirection = new Vector2(ballSet[q].position.X - ballSet[k].position.X, ballSet[q].position.Y - ballSet[k].position.Y);
-                        deadDirection.Normalize();
+                        Vector2 collisionDirection = new Vector2(ballSet[q].position.X - ballSet[k].position.X, ballSet[q].position.Y - ballSet[k].position.Y);
+                        collisionDirection.Normalize();
 
-                        Vector2 a = new Vector2(ab[0].X + (ballSet[k].getRadius() * deadDirection.X), ab[0].Y + (ballSet[k].getRadius() * deadDirection.Y));
-                        Vector2 c = new Vector2(ab[1].X + (ballSet[k].getRadius() * deadDirection.X), ab[1].Y + (ballSet[k].getRadius() * deadDirection.Y));
+                        Vector2 a = new Vector2(ab[0].X + (ballSet[k].getRadius() * collisionDirection.X), ab[0].Y + (ballSet[k].getRadius() * collisionDirection.Y));
+                        Vector2 c = new Vector2(ab[1].X + (ballSet[k].getRadius() * collisionDirection.X), ab[1].Y + (ballSet[k].getRadius() * collisionDirection.Y));
 
                         // find the reflection!
 
@@ -246,11 +246,11 @@ namespace Quadrilatering.Screens
                         }
 
 
-                        deadDirection.X = deadDirection.X * -1;
-                        deadDirection.Y = deadDirection.Y * -1;
+                        collisionDirection.X = collisionDirection.X * -1;
+                        collisionDirection.Y = collisionDirection.Y * -1;
 
-                        a = new Vector2(ab[0].X + (ballSet[q].getRadius() * deadDirection.X), ab[0].Y + (ballSet[q].getRadius() * deadDirection.Y));
-                        c = new Vector2(ab[1].X + (ballSet[q].getRadius() * deadDirection.X), ab[1].Y + (ballSet[q].getRadius() * deadDirection.Y));
+                        a = new Vector2(ab[0].X + (ballSet[q].getRadius() * collisionDirection.X), ab[0].Y + (ballSet[q].getRadius() * collisionDirection.Y));
+                        c = new Vector2(ab[1].X + (ballSet[q].getRadius() * collisionDirection.X), ab[1].Y + (ballSet[q].getRadius() * collisionDirection.Y));
 
                         // find the reflection!
 
@@ -273,7 +273,7 @@ namespace Quadrilatering.Screens
                             ballSet[q].position = new Vector2(2 * x - ballSet[q].position.X, 2 * x * m - ballSet[q].position.Y + 2 * bC);
                         }
                         // After finishing the Calculation for the reflection do it for the velocities of both balls.
-                        double perpendicularAngleFromXAxisInRadians = Math.Atan2(deadDirection.Y, deadDirection.X);
+                        double perpendicularAngleFromXAxisInRadians = Math.Atan2(collisionDirection.Y, collisionDirection.X);
                        
                         Vector2 normalSpaceVelocity1 = new Vector2();
                         Vector2 normalSpaceVelocity2 = new Vector2();
@@ -414,12 +414,12 @@ namespace Quadrilatering.Screens
             drawCursor(ScreenManager.SpriteBatch);
             drawBalls(ScreenManager.SpriteBatch);
 
-            drawScuggin(ScreenManager.SpriteBatch);
+            drawBodies(ScreenManager.SpriteBatch);
 
             ScreenManager.SpriteBatch.End();
         }
 
-        private void drawScuggin(SpriteBatch spriteBatch)
+        private void drawBodies(SpriteBatch spriteBatch)
         {
             Vector2 origin = new Vector2(ballTexture.Width/2f, ballTexture.Height/2f);
             foreach (Body body in bodySet)

@@ -26,12 +26,12 @@ namespace Quadrilatering.Screens
         /// Becomes true the first time the left button is seen released; until then presses are
         /// ignored.
         /// </summary>
-        bool thingIt;
+        bool leftButtonReleased;
 
         public ResultScreen(double s = 0)
         {            
             score = s;
-            thingIt = false;
+            leftButtonReleased = false;
             insult = InsultFactory.RandomInsult();
         }
 
@@ -61,15 +61,15 @@ namespace Quadrilatering.Screens
 
             MouseState mState = Mouse.GetState();
             // The mouse is polled directly instead of through InputState, and a press counts only
-            // after an earlier frame has set thingIt.
-            if (thingIt && mState.LeftButton == ButtonState.Pressed)
+            // after an earlier frame has set leftButtonReleased.
+            if (leftButtonReleased && mState.LeftButton == ButtonState.Pressed)
             {
                 ExitScreen();
                 LoadingScreen.Load(ScreenManager, false, null, new MainMenuScreen());
             }
             else if (mState.LeftButton == ButtonState.Released)
             {
-                thingIt = true;
+                leftButtonReleased = true;
             }
         }
 

@@ -212,36 +212,36 @@ namespace Quadrilatering
             // Even-odd crossing test: a vertical ray from testPoint toward larger Y is checked
             // against each side, and an odd count of crossings means inside.
             bool oddNodes = false;
-            Vector2 test;
-            test.X = points[points.Count - 1].X;
-            test.Y = points[points.Count - 1].Y;
+            Vector2 previousPoint;
+            previousPoint.X = points[points.Count - 1].X;
+            previousPoint.Y = points[points.Count - 1].Y;
             Vector2 end;
             Vector2 start;
             foreach (Vector2 p in points)
             {
                 // Orders the side so start has the smaller X, which keeps end.X - start.X positive
                 // in the slope test below.
-                if (p.X > test.X)
+                if (p.X > previousPoint.X)
                 {
-                    start = test;
+                    start = previousPoint;
                     end = p;
                 }
                 else
                 {
                     start = p;
-                    end = test;
+                    end = previousPoint;
                 }
                 // The first part holds when testPoint.X lies between the side's two X values, with
                 // only one end counted so a shared vertex is not counted twice. The second part
                 // holds when testPoint lies below the side at that X. Example: for the square
                 // above and the point (1,1), only the top side (0,2)-(2,2) passes, giving one
                 // crossing, so the point is inside.
-                if ((p.X < testPoint.X) == (testPoint.X <= test.X) && (testPoint.Y - start.Y) * (end.X - start.X) < (end.Y - start.Y) * (testPoint.X - start.X))
+                if ((p.X < testPoint.X) == (testPoint.X <= previousPoint.X) && (testPoint.Y - start.Y) * (end.X - start.X) < (end.Y - start.Y) * (testPoint.X - start.X))
                 {
                     oddNodes = !oddNodes;
                 }
-                test.X = p.X;
-                test.Y = p.Y;
+                previousPoint.X = p.X;
+                previousPoint.Y = p.Y;
             }
             return oddNodes;
         }

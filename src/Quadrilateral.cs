@@ -146,34 +146,34 @@ namespace Quadrilatering
             // Even-odd crossing test in which each edge runs from the previous corner to the
             // current one; the first edge closes the loop from the last corner.
             Vector2 point0, point1;
-            Vector2 currentPoint1 = new Vector2();
-            currentPoint1.X = points[points.Count - 1].X;
-            currentPoint1.Y = points[points.Count - 1].Y;
+            Vector2 previousPoint = new Vector2();
+            previousPoint.X = points[points.Count - 1].X;
+            previousPoint.Y = points[points.Count - 1].Y;
             foreach (Vector2 point in points)
             {
-                if (point.X > currentPoint1.X)
+                if (point.X > previousPoint.X)
                 {
-                    point0 = currentPoint1;
+                    point0 = previousPoint;
                     point1 = point;
                 }
                 else
                 {
                     point0 = point;
-                    point1 = currentPoint1;
+                    point1 = previousPoint;
                 }
 
                 // An edge counts when the test X falls within its X span and the test point has a
                 // smaller Y than the edge line at that X; an odd count means inside. The span is
                 // half-open, so a vertex shared by two edges counts once and vertical edges never
                 // count.
-                if ((point.X < testPoint.X) == (testPoint.X <= currentPoint1.X)
+                if ((point.X < testPoint.X) == (testPoint.X <= previousPoint.X)
                     && (testPoint.Y - point0.Y) * (point1.X - point0.X) < (point1.Y - point0.Y) * (testPoint.X - point0.X))
                 {
                     isTestPointInsideQuadrilateral = !isTestPointInsideQuadrilateral;
                 }
 
-                currentPoint1.X = point.X;
-                currentPoint1.Y = point.Y;
+                previousPoint.X = point.X;
+                previousPoint.Y = point.Y;
             }
 
             return isTestPointInsideQuadrilateral;
@@ -227,8 +227,8 @@ namespace Quadrilatering
                     // at (3,2), it is |3*0 - 2*10| / 10 = 2, a hit when the radius exceeds 2. A
                     // zero-length edge gives an infinite or NaN distance, which never counts as a
                     // hit.
-                    float ogLength = Vector2.Distance(q.points[i], q.points[(i + 1) % 4]);
-                    float distanceFromLine = (float)Math.Abs((b.position.X - q.points[i].X) * (q.points[(i + 1) % 4].Y - q.points[i].Y) - (b.position.Y - q.points[i].Y) * (q.points[(i + 1) % 4].X - q.points[i].X)) / ogLength;
+                    float lineLength = Vector2.Distance(q.points[i], q.points[(i + 1) % 4]);
+                    float distanceFromLine = (float)Math.Abs((b.position.X - q.points[i].X) * (q.points[(i + 1) % 4].Y - q.points[i].Y) - (b.position.Y - q.points[i].Y) * (q.points[(i + 1) % 4].X - q.points[i].X)) / lineLength;
                     if (distanceFromLine < b.getRadius())
                     {
                         return q;
@@ -246,8 +246,8 @@ namespace Quadrilatering
                 {
                     // Runs the same distance test on the edges of the containing leaf and returns
                     // the first edge within the radius as its two endpoints, in corner order.
-                    float ogLength = Vector2.Distance(q.points[i], q.points[(i + 1) % 4]);
-                    float distanceFromLine = (float)Math.Abs((b.position.X - q.points[i].X) * (q.points[(i + 1) % 4].Y - q.points[i].Y) - (b.position.Y - q.points[i].Y) * (q.points[(i + 1) % 4].X - q.points[i].X)) / ogLength;
+                    float lineLength = Vector2.Distance(q.points[i], q.points[(i + 1) % 4]);
+                    float distanceFromLine = (float)Math.Abs((b.position.X - q.points[i].X) * (q.points[(i + 1) % 4].Y - q.points[i].Y) - (b.position.Y - q.points[i].Y) * (q.points[(i + 1) % 4].X - q.points[i].X)) / lineLength;
                     if (distanceFromLine < b.getRadius())
                     {
                         var segment = new List<Vector2>();
@@ -269,8 +269,8 @@ namespace Quadrilatering
                 // centre lies within its radius of any of them, treated as infinite lines.
                 newWallLineTarget.X = (points[i].X + points[(i + 1) % 4].X) / 2;
                 newWallLineTarget.Y = (points[i].Y + points[(i + 1) % 4].Y) / 2;
-                float ogLength = Vector2.Distance(newWallOrigin, newWallLineTarget);
-                float distanceFromLine = (float)Math.Abs((b.position.X - newWallOrigin.X) * (newWallLineTarget.Y - newWallOrigin.Y) - (b.position.Y - newWallOrigin.Y) * (newWallLineTarget.X - newWallOrigin.X)) / ogLength;
+                float lineLength = Vector2.Distance(newWallOrigin, newWallLineTarget);
+                float distanceFromLine = (float)Math.Abs((b.position.X - newWallOrigin.X) * (newWallLineTarget.Y - newWallOrigin.Y) - (b.position.Y - newWallOrigin.Y) * (newWallLineTarget.X - newWallOrigin.X)) / lineLength;
                 if (distanceFromLine < b.getRadius())
                 {
                     return true;

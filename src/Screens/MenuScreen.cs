@@ -107,9 +107,9 @@ namespace Quadrilatering.Screens
             for (int i = 0; i < menuEntries.Count; i++)
             {
                 Vector2 pos = menuEntries[i].Position;
-                var heigth = menuEntries[i].GetHeight(this);
-                pos.Y -= heigth / 2;
-                if (mState.Y >= pos.Y && mState.Y < pos.Y + heigth)
+                var height = menuEntries[i].GetHeight(this);
+                pos.Y -= height / 2;
+                if (mState.Y >= pos.Y && mState.Y < pos.Y + height)
                 {
                     selectedEntry = i;
                 }
@@ -283,10 +283,10 @@ namespace Quadrilatering.Screens
             Color rgb = Color.Red;
             for (int i = 0; i < menuEntries.Count; i++)
             {
-                float heigth = menuEntries[i].GetHeight(this);
+                float height = menuEntries[i].GetHeight(this);
                 spriteBatch.Draw(pixelTexture, new Vector2(
                     menuEntries[i].Position.X,
-                    menuEntries[i].Position.Y - heigth / 2),
+                    menuEntries[i].Position.Y - height / 2),
                     null,
                     rgb,
                     MathHelper.PiOver2,

@@ -172,17 +172,17 @@ namespace Quadrilatering.Screens
             float ballY = gameAreaMeterHeight / 2;
             for (int i = 0; i < numberOfBalls; ++i)
             {
-                Body testBall = BodyFactory.CreateCircle(gameWorld, ballRadius, 1, new Vector2(horizontalSpacing * (i + 1), ballY));
-                testBall.BodyType = BodyType.Dynamic;
-                testBall.Restitution = 1;
-                testBall.Friction = 0;
+                Body ball = BodyFactory.CreateCircle(gameWorld, ballRadius, 1, new Vector2(horizontalSpacing * (i + 1), ballY));
+                ball.BodyType = BodyType.Dynamic;
+                ball.Restitution = 1;
+                ball.Friction = 0;
 
                 Vector2 velocity = new Vector2(((float)rng.NextDouble() * 2) - 1, ((float)rng.NextDouble() * 2) - 1);
                 velocity.Normalize();
                 velocity *= 12 + (4 * gameSpeed);
-                testBall.LinearVelocity = velocity;
-                testBall.UserData = new BallData(100, 0, 1, BallAnimationType.Normal, 0);
-                ballSet.Add(testBall);
+                ball.LinearVelocity = velocity;
+                ball.UserData = new BallData(100, 0, 1, BallAnimationType.Normal, 0);
+                ballSet.Add(ball);
             }
         }
 

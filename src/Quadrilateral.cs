@@ -212,7 +212,7 @@ namespace Quadrilatering
             // Gives the difference of the two directions from pointB, in degrees and not
             // normalised, so the result ranges over (-360, 360). From (0,0) with A at (5,0) and C
             // at (0,5), it gives 90 - 0 = 90.
-            return (Math.Atan2(pointC.Y - pointB.Y, pointC.X - pointB.X) - Math.Atan2(pointA.Y - pointB.Y, pointA.X - pointB.X)) * 180 / 3.14159265358979323846;
+            return (Math.Atan2(pointC.Y - pointB.Y, pointC.X - pointB.X) - Math.Atan2(pointA.Y - pointB.Y, pointA.X - pointB.X)) * 180 / Math.PI;
         }
 
         public Quadrilateral ballCollisionCheck(Ball b)

@@ -83,8 +83,6 @@ namespace Quadrilatering
                 return false;
             }
 
-            Quadrilateral parent = this;
-
             List<Quadrilateral> childList = new List<Quadrilateral>();
 
             // Child i is corner i, the midpoint of the edge to the next corner, the split point,
@@ -112,7 +110,7 @@ namespace Quadrilatering
                 childList.Add(child);
             }
 
-            parent.children = childList;
+            children = childList;
             return true;
         }
 

@@ -410,7 +410,6 @@ namespace Quadrilatering.Screens
 
             // left clicking indicates where a quad divider should be placed during gameplay.
             // right clicking asks whether to end the game.
-            KeyboardState kState = input.CurrentKeyboardStates[0];
             MouseState mState = Mouse.GetState();
 
             if (mState.RightButton == ButtonState.Pressed && !rightMouseDown)
@@ -447,7 +446,7 @@ namespace Quadrilatering.Screens
                         {
                             ballBody.LinearVelocity = Vector2.Zero;
                             ballBody.FixtureList[0].CollidesWith = 0; // train it to go no further
-                            AssessPenalty((BallData)ballBody.FixtureList[0].Body.UserData);
+                            AssessPenalty(data);
                         }
                     }
 

@@ -56,9 +56,6 @@ namespace Quadrilatering.Screens
         {
             base.HandleInput(input);
 
-            KeyboardState keyboardState = input.CurrentKeyboardStates[0];
-
-
             MouseState mState = Mouse.GetState();
             // The mouse is polled directly instead of through InputState, and a press counts only
             // after an earlier frame has set leftButtonReleased.

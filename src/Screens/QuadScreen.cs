@@ -213,7 +213,7 @@ namespace Quadrilatering.Screens
 
                         // parametize it to find both points
                         Vector2 midpoint = (ballSet[k].position + ballSet[q].position) * .5f;
-                        Vector2 offset = (float)(ballSet[k].getRadius() + ballSet[q].getRadius()) * normal;
+                        Vector2 offset = (ballSet[k].getRadius() + ballSet[q].getRadius()) * normal;
                         List<Vector2> ab = new List<Vector2>();
                         ab.Add(midpoint + offset);
                         ab.Add(midpoint - offset);
@@ -393,7 +393,7 @@ namespace Quadrilatering.Screens
                     // oh no you did a bad thing
                     if (wallBallCollides.Count > 0)
                     {
-                        System.Console.WriteLine("PENALTY TIME!");
+                        Console.WriteLine("PENALTY TIME!");
                     }
                     else
                     {
@@ -508,7 +508,7 @@ namespace Quadrilatering.Screens
             foreach (Ball ball in ballSet)
             {
                 rootQuadrilateral.ballCollisionCheck(ball);
-                spriteBatch.Draw(ballTexture, ball.position - new Vector2((float)ball.getRadius()), Color.White);
+                spriteBatch.Draw(ballTexture, ball.position - new Vector2(ball.getRadius()), Color.White);
             }
         }
 
